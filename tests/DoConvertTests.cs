@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.Formats.Tiff;
+using SixLabors.ImageSharp.Formats.Tiff.Constants;
+using SixLabors.ImageSharp.PixelFormats;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Fonts.Standard14Fonts;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+
+public class DoConvertTests : IDisposable
+{
+    readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+    readonly string pdf;
+
+    // A PDF of three 200 x 100 point pages, each with two lines of text; page 1 also holds a picture.
+    public DoConvertTests()
+    {
+        var builder = new PdfDocumentBuilder();
+        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+        var png = new MemoryStream();
+        new Image<Rgba32>(4, 4, Color.Red).SaveAsPng(png);
+        for (int i = 1; i <= 3; i++)
+        {
+            var page = builder.AddPage(200, 100);
+            page.AddText("Page " + i + " {£5}", 12, new PdfPoint(10, 70), font);
+            page.AddText("second line", 12, new PdfPoint(10, 40), font);
+            if (i == 1)
+                page.AddPng(png.ToArray(), new PdfRectangle(150, 10, 190, 50));
+        }
+        pdf = Path.Combine(dir, "in.pdf");
+        File.WriteAllBytes(pdf, builder.Build());
+    }
+
+    public void Dispose() => Directory.Delete(dir, true);
+
+    // Runs the program's entry point with its 23 arguments; set gives pairs of index and value.
+    string Run(string type, string output, params object[] set)
+    {
+        string[] args = { type, pdf, Path.Combine(dir, output), "-1", "-1", "Flowing", "0", "0", "WithFormatting", "SingleSheet", "0",
+            "PreserveImages", "IncludeImagesInHTML", "80", "Title", "PNG", "72", "Colored 24-bit, Truecolor", "None", "0",
+            "72", "Colored 24-bit, Truecolor", "LZW" };
+        for (int i = 0; i < set.Length; i += 2)
+            args[(int)set[i]] = (string)set[i + 1];
+        Assembly.Load("DoConvert").EntryPoint.Invoke(null, new object[] { args });
+        return args[2];
+    }
+
+    [Fact]
+    public void InputThatIsNotAPdfWritesNothing()
+    {
+        File.WriteAllText(pdf, "not a pdf");
+        Assert.False(File.Exists(Run("WORD", "out.doc")));
+    }
+
+    [Fact]
+    public void UnknownTypeWritesNothing()
+    {
+        Run("PDF", "out.doc");
+        Assert.Single(Directory.GetFiles(dir));
+    }
+}
