@@ -63,4 +63,42 @@ public class DoConvertTests : IDisposable
         Run("PDF", "out.doc");
         Assert.Single(Directory.GetFiles(dir));
     }
+
+    [Fact]
+    public void WordHoldsTheChosenPagesInOrder()
+    {
+        string all = File.ReadAllText(Run("WORD", "all.doc"));
+        Assert.Contains("Page 1 \\{\\u163?5\\}\\par\nsecond line\\par\n\\page\nPage 2", all);
+        Assert.True(all.IndexOf("Page 2") < all.IndexOf("Page 3"));
+        string range = File.ReadAllText(Run("WORD", "range.doc", 3, "2", 4, "3"));
+        Assert.DoesNotContain("Page 1", range);
+        Assert.StartsWith("{\\rtf1", range);
+        Assert.Contains("Page 2", range);
+        Assert.Contains("Page 3", range);
+    }
+
+    [Fact]
+    public void ExcelPutsThePagesOnOneSheetWithIndentsOrOnASheetEach()
+    {
+        XNamespace ss = "urn:schemas-microsoft-com:office:spreadsheet";
+        var one = XDocument.Load(Run("EXCEL", "one.xls", 6, "2", 7, "1", 10, "3"));
+        Assert.Single(one.Descendants(ss + "Worksheet"));
+        Assert.Equal(new[] { 2, 3, 7, 8, 12, 13 }, one.Descendants(ss + "Row").Select(r => (int)r.Attribute(ss + "Index")));
+        Assert.Equal(3, (int)one.Descendants(ss + "Cell").First().Attribute(ss + "Index"));
+        Assert.Equal(new[] { "Page", "1", "{£5}" }, one.Descendants(ss + "Row").First().Descendants(ss + "Data").Select(d => d.Value));
+        var each = XDocument.Load(Run("EXCEL", "each.xls", 9, "NotSingleSheet"));
+        Assert.Equal(3, each.Descendants(ss + "Worksheet").Count());
+    }
+
+    [Fact]
+    public void HtmlKeepsThePictureInlineAsAFileOrNot()
+    {
+        string inline = File.ReadAllText(Run("HTML", "inline.html"));
+        Assert.Contains("<title>Title</title>", inline);
+        Assert.Contains("<p>second line</p>\n<img src=\"data:image/jpeg;base64,", inline);
+        string linked = File.ReadAllText(Run("HTML", "linked.html", 12, "NotIncludeImagesInHTML"));
+        Assert.Contains("<img src=\"linked_1.jpg\">", linked);
+        Assert.Equal("JPEG", Image.DetectFormat(Path.Combine(dir, "linked_1.jpg")).Name);
+        Assert.DoesNotContain("<img", File.ReadAllText(Run("HTML", "none.html", 11, "NotPreserveImages")));
+    }
 }
