@@ -12,7 +12,15 @@ using System.Net;
 using System.Text;
 using System.Xml.Linq;
 using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.Formats;
+using SixLabors.ImageSharp.Formats.Bmp;
+using SixLabors.ImageSharp.Formats.Gif;
 using SixLabors.ImageSharp.Formats.Jpeg;
+using SixLabors.ImageSharp.Formats.Png;
+using SixLabors.ImageSharp.Formats.Tiff;
+using SixLabors.ImageSharp.Formats.Tiff.Constants;
+using SixLabors.ImageSharp.PixelFormats;
+using SixLabors.ImageSharp.Processing;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
 
@@ -167,8 +175,76 @@ namespace SautinSoft
                 + "</title></head><body>\n" + body + "</body></html>\n");
         }
 
-        public void ToImage(string folder, string name) { }
+        // The page drawn white at Dpi with its letters in black, resized, then reduced to black and white (1 bit)
+        // or gray (8 bits).
+        private Image<Rgba32> Picture(Page page, int bits)
+        {
+            float scale = ImageOptions.Dpi / 72f;
+            var stream = new MemoryStream();
+            using (var bitmap = new System.Drawing.Bitmap((int)Math.Round(page.Width * scale), (int)Math.Round(page.Height * scale)))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(System.Drawing.Color.White);
+                foreach (var sameSize in page.Letters.GroupBy(l => Math.Max(l.PointSize, 1) * scale))
+                    using (var font = new System.Drawing.Font("DejaVu Sans", (float)sameSize.Key, System.Drawing.GraphicsUnit.Pixel))
+                    {
+                        float ascent = font.Size * font.FontFamily.GetCellAscent(font.Style) / font.FontFamily.GetEmHeight(font.Style);
+                        foreach (Letter letter in sameSize)
+                            graphics.DrawString(letter.Value, font, System.Drawing.Brushes.Black, (float)letter.StartBaseLine.X * scale,
+                                (float)(page.Height - letter.StartBaseLine.Y) * scale - ascent, System.Drawing.StringFormat.GenericTypographic);
+                    }
+                bitmap.Save(stream, ImageFormat.Png);
+            }
+            Image<Rgba32> picture = Image.Load<Rgba32>(stream.ToArray());
+            System.Drawing.Size size = ImageOptions.Size;
+            if (size.Width > 0 || size.Height > 0)
+                picture.Mutate(x => x.Resize(size.Width > 0 || ImageOptions.KeepAspectRatio ? size.Width : picture.Width,
+                    size.Height > 0 || ImageOptions.KeepAspectRatio ? size.Height : picture.Height));
+            if (bits == 1)
+                picture.Mutate(x => x.BinaryThreshold(0.5f));
+            if (bits == 8)
+                picture.Mutate(x => x.Grayscale());
+            picture.Metadata.ResolutionUnits = SixLabors.ImageSharp.Metadata.PixelResolutionUnit.PixelsPerInch;
+            picture.Metadata.HorizontalResolution = picture.Metadata.VerticalResolution = ImageOptions.Dpi;
+            return picture;
+        }
 
-        public void ToMultipageTiff(string path, EncoderValue compression) { }
+        private int ColorBits => new[] { 1, 8, 24, 32, 32 }[(int)ImageOptions.ColorDepth];
+
+        private static TiffEncoder Tiff(TiffCompression compression, int bits)
+        {
+            return new TiffEncoder { BitsPerPixel = bits == 32 ? TiffBitsPerPixel.Bit24 : (TiffBitsPerPixel)bits, Compression = compression };
+        }
+
+        public void ToImage(string folder, string name)
+        {
+            string extension = ImageOptions.ImageFormat.ToString().ToLower();
+            int bits = ColorBits;
+            IImageEncoder encoder = extension == "png" ? new PngEncoder { BitDepth = bits == 1 ? PngBitDepth.Bit1 : PngBitDepth.Bit8,
+                    ColorType = bits < 24 ? PngColorType.Grayscale : bits == 24 ? PngColorType.Rgb : PngColorType.RgbWithAlpha }
+                : extension == "bmp" ? new BmpEncoder { BitsPerPixel = (BmpBitsPerPixel)bits }
+                : extension == "tiff" ? Tiff(TiffCompression.None, bits)
+                : extension == "gif" ? new GifEncoder() : (IImageEncoder)new JpegEncoder();
+            for (int i = 1; i <= PageCount; i++)
+                using (Image<Rgba32> picture = Picture(document.GetPage(i), bits))
+                    picture.Save(Path.Combine(folder, name + i + "." + extension), encoder);
+        }
+
+        public void ToMultipageTiff(string path, EncoderValue compression)
+        {
+            var tiff = new Dictionary<EncoderValue, TiffCompression> {
+                { EncoderValue.CompressionCCITT3, TiffCompression.CcittGroup3Fax }, { EncoderValue.CompressionCCITT4, TiffCompression.CcittGroup4Fax },
+                { EncoderValue.CompressionLZW, TiffCompression.Lzw }, { EncoderValue.CompressionRle, TiffCompression.Ccitt1D },
+                { EncoderValue.CompressionNone, TiffCompression.None } }[compression];
+            // The fax compressions hold black and white alone.
+            int bits = tiff == TiffCompression.Lzw || tiff == TiffCompression.None ? ColorBits : 1;
+            using (Image<Rgba32> file = Picture(document.GetPage(1), bits))
+            {
+                for (int i = 2; i <= PageCount; i++)
+                    using (Image<Rgba32> picture = Picture(document.GetPage(i), bits))
+                        file.Frames.AddFrame(picture.Frames.RootFrame);
+                file.Save(path, Tiff(tiff, bits));
+            }
+        }
     }
 }

@@ -101,4 +101,39 @@ public class DoConvertTests : IDisposable
         Assert.Equal("JPEG", Image.DetectFormat(Path.Combine(dir, "linked_1.jpg")).Name);
         Assert.DoesNotContain("<img", File.ReadAllText(Run("HTML", "none.html", 11, "NotPreserveImages")));
     }
+
+    [Fact]
+    public void ImageWritesAPicturePerPageAtTheDpiOrResizedInBlackAndWhite()
+    {
+        Run("IMAGE", "x", 16, "144");
+        for (int i = 1; i <= 3; i++)
+        {
+            var info = Image.Identify(Path.Combine(dir, "Page" + i + ".png"));
+            Assert.Equal(400, info.Width);
+            Assert.Equal(200, info.Height);
+            Assert.Equal(144, Math.Round(info.Metadata.HorizontalResolution * 0.0254));
+        }
+        Run("IMAGE", "x", 15, "BMP", 17, "Monochrome (Black and White)", 18, "Width", 19, "100");
+        Assert.Equal(1, Image.Identify(Path.Combine(dir, "Page3.bmp")).PixelType.BitsPerPixel);
+        using (var page = Image.Load<Rgba32>(Path.Combine(dir, "Page3.bmp")))
+        {
+            Assert.Equal(50, page.Height);
+            var pixels = Enumerable.Range(0, page.Width * page.Height).Select(p => page[p % page.Width, p / page.Width]).Distinct();
+            Assert.Equal(new[] { Color.Black.ToPixel<Rgba32>(), Color.White.ToPixel<Rgba32>() }, pixels.OrderBy(p => p.R));
+        }
+    }
+
+    [Fact]
+    public void MultipageTiffWritesAFramePerPageWithTheCompressionInBlackAndWhiteForFax()
+    {
+        using (var tiff = Image.Load(Run("MultipageTIFF", "fax.tif", 22, "CCITT4")))
+        {
+            Assert.Equal(3, tiff.Frames.Count);
+            Assert.Equal(TiffCompression.CcittGroup4Fax, tiff.Frames[2].Metadata.GetTiffMetadata().Compression);
+            Assert.Equal(TiffBitsPerPixel.Bit1, tiff.Frames[2].Metadata.GetTiffMetadata().BitsPerPixel);
+        }
+        using (var tiff = Image.Load(Run("MultipageTIFF", "lzw.tif")))
+            Assert.Equal(TiffBitsPerPixel.Bit24, tiff.Frames[0].Metadata.GetTiffMetadata().BitsPerPixel);
+        Assert.False(File.Exists(Run("MultipageTIFF", "none.tif", 22, "ZIP")));
+    }
 }
