@@ -18,12 +18,10 @@ namespace DoConvert
             string newfilepath = args[2];
             int downfrom = Convert.ToInt32(args[3]);
             int downto = Convert.ToInt32(args[4]);
-            // The Word render mode is read from the argument named excel_rendermode, so Word
-            // output is controlled by that slot, not by excel_sheetmode.
-            string excel_rendermode = args[5];
+            string word_rendermode = args[5];
             int excel_leftindent = Convert.ToInt32(args[6]);
             int excel_topindent = Convert.ToInt32(args[7]);
-            string excel_sheetmode = args[8];
+            string excel_rendermode = args[8];
             string excel_singlesheetmode = args[9];
             int excel_spacingbetweentables = Convert.ToInt32(args[10]);
             string html_preserveimages = args[11];
@@ -56,15 +54,15 @@ namespace DoConvert
                 {
                     // Each option is set only when the text matches exactly; an unrecognised value
                     // leaves the library's default in place rather than failing.
-                    if (excel_rendermode == "Flowing")
+                    if (word_rendermode == "Flowing")
                     {
                         pdf.WordOptions.RenderMode = PdfFocus.CWordOptions.eRenderMode.Flowing;
                     }
-                    if (excel_rendermode == "Continuous")
+                    if (word_rendermode == "Continuous")
                     {
                         pdf.WordOptions.RenderMode = PdfFocus.CWordOptions.eRenderMode.Continuous;
                     }
-                    if (excel_rendermode == "Exact")
+                    if (word_rendermode == "Exact")
                     {
                         pdf.WordOptions.RenderMode = PdfFocus.CWordOptions.eRenderMode.Exact;
                     }
@@ -88,11 +86,11 @@ namespace DoConvert
                     // here.
                     pdf.ExcelOptions.LeftIndent = excel_leftindent;
                     pdf.ExcelOptions.TopIndent = excel_topindent;
-                    if (excel_sheetmode == "WithFormatting")
+                    if (excel_rendermode == "WithFormatting")
                     {
                         pdf.ExcelOptions.RenderMode = PdfFocus.CExcelOptions.eRenderMode.WithFormatting;
                     }
-                    if (excel_sheetmode == "WithoutFormatting")
+                    if (excel_rendermode == "WithoutFormatting")
                     {
                         pdf.ExcelOptions.RenderMode = PdfFocus.CExcelOptions.eRenderMode.WithoutFormatting;
                     }
