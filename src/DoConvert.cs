@@ -152,7 +152,7 @@ namespace DoConvert
                     // format.
                     if (image_format == "JPG")
                     {
-                        pdf.ImageOptions.ImageFormat = System.Drawing.Imaging.ImageFormat.Jpeg;
+                        pdf.ImageOptions.ImageFormat = ImageFormat.Jpeg;
                     }
                     if (image_format == "PNG")
                     {
@@ -199,17 +199,13 @@ namespace DoConvert
                     // alongside it. With "Width" and 800, the Size is 800 by 0.
                     if (image_resizeby == "Width")
                     {
-                        Size image_resize_onlywidth = new Size();
-                        image_resize_onlywidth.Width = image_pixels;
-                        pdf.ImageOptions.Resize(image_resize_onlywidth, true);
+                        pdf.ImageOptions.Resize(new Size(image_pixels, 0), true);
                     }
                     // When neither "Width" nor "Height" is given, no resize is requested and
                     // image_pixels is unused.
                     if (image_resizeby == "Height")
                     {
-                        Size image_resize_onlyheight = new Size();
-                        image_resize_onlyheight.Height = image_pixels;
-                        pdf.ImageOptions.Resize(image_resize_onlyheight, true);
+                        pdf.ImageOptions.Resize(new Size(0, image_pixels), true);
                     }
                     //get directory of new file
                     string dir_of_new_file = Path.GetDirectoryName(newfilepath);
